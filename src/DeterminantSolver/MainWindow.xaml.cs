@@ -35,6 +35,11 @@ namespace DeterminantSolver
             Close();
         }
 
+        private void minimizeButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+        }
+
         public void TB_Generator(int ord)
         {
             try
