@@ -250,7 +250,7 @@ namespace DeterminantSolver
                 {
                     for (int a2 = 0; a2 < order; a2++)
                     {
-                        a[a1, a2] = Convert.ToDouble(intb[a1, a2].Text);
+                        a[a1, a2] = Convert.ToDouble(intb[a1, a2].Text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -46,14 +46,30 @@ public class ProgramTests
         Assert.Equal(new[] { "text_changed" }, HandlersJoinedIn("TB_Generator"));
     }
 
+    // Calculate reads "1.5" as one and a half whatever the culture.
+    [Fact]
+    public void CalculateReadsEntriesInTheInvariantCulture()
+    {
+        using var pe = new PEReader(File.OpenRead(Program));
+        var md = pe.GetMetadataReader();
+        var invariant = md.MemberReferences.Single(r => md.GetString(md.GetMemberReference(r).Name) == "get_InvariantCulture");
+        var call = new byte[] { 0x28 }.Concat(BitConverter.GetBytes(MetadataTokens.GetToken(invariant))).ToArray();
+        Assert.True(ILOf(pe, md, "calculate_Click").AsSpan().IndexOf(call) >= 0);
+    }
+
+    static byte[] ILOf(PEReader pe, MetadataReader md, string methodName)
+    {
+        var window = md.TypeDefinitions.Select(md.GetTypeDefinition).Single(t => md.GetString(t.Name) == "MainWindow");
+        var method = window.GetMethods().Select(md.GetMethodDefinition).Single(m => md.GetString(m.Name) == methodName);
+        return pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!;
+    }
+
     // Names of the MainWindow methods whose address the given method takes (ldftn), in order.
     static List<string> HandlersJoinedIn(string methodName)
     {
         using var pe = new PEReader(File.OpenRead(Program));
         var md = pe.GetMetadataReader();
-        var window = md.TypeDefinitions.Select(md.GetTypeDefinition).Single(t => md.GetString(t.Name) == "MainWindow");
-        var method = window.GetMethods().Select(md.GetMethodDefinition).Single(m => md.GetString(m.Name) == methodName);
-        var il = pe.GetMethodBody(method.RelativeVirtualAddress).GetILBytes()!;
+        var il = ILOf(pe, md, methodName);
         var names = new List<string>();
         for (int i = 0; i + 5 < il.Length; i++)
             if (il[i] == 0xFE && il[i + 1] == 0x06)
