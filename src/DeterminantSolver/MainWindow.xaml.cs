@@ -78,7 +78,7 @@ namespace DeterminantSolver
                     discr[a1, a2] = new TextBox();
                     discr[a1, a2].Height = 24;
                     discr[a1, a2].Width = 50;
-                    discr[a1, a2].KeyDown += text_changed;
+                    discr[a1, a2].KeyDown += textBox_KeyDown;
                     discr[a1, a2].VerticalAlignment = VerticalAlignment.Center;
                     discr[a1, a2].HorizontalAlignment = HorizontalAlignment.Center;
                     Grid.SetRow(discr[a1, a2], a1);
@@ -103,7 +103,7 @@ namespace DeterminantSolver
             inGrid.Children.Add(inputGrid);
         }
 
-        public void text_changed(object sender, KeyEventArgs e)
+        public void textBox_KeyDown(object sender, KeyEventArgs e)
         {
             TextBox textBox = sender as TextBox;
 

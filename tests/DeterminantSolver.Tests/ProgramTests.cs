@@ -43,7 +43,7 @@ public class ProgramTests
                 "rb3_Checked", "rb4_Checked", "rb5_Checked", "rb6_Checked", "calculate_Click",
                 "minimizeButton_MouseLeftButtonUp", "minimizeButton_IsMouseDirectlyOverChanged" },
             HandlersJoinedIn("System.Windows.Markup.IComponentConnector.Connect"));
-        Assert.Equal(new[] { "text_changed" }, HandlersJoinedIn("TB_Generator"));
+        Assert.Equal(new[] { "textBox_KeyDown" }, HandlersJoinedIn("TB_Generator"));
     }
 
     // Calculate reads "1.5" as one and a half whatever the culture.
