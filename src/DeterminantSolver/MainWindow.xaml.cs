@@ -47,7 +47,6 @@ namespace DeterminantSolver
                 inGrid.Children.Remove(gr);
             }
             catch (Exception) { }
-            TextBox[,] discr = intb;
             inputGrid = new Grid();
             inputGrid.VerticalAlignment = VerticalAlignment.Center;
             inputGrid.HorizontalAlignment = HorizontalAlignment.Center;
@@ -75,15 +74,15 @@ namespace DeterminantSolver
             {
                 for (int a2 = 0; a2 < ord; a2++)
                 {
-                    discr[a1, a2] = new TextBox();
-                    discr[a1, a2].Height = 24;
-                    discr[a1, a2].Width = 50;
-                    discr[a1, a2].KeyDown += textBox_KeyDown;
-                    discr[a1, a2].VerticalAlignment = VerticalAlignment.Center;
-                    discr[a1, a2].HorizontalAlignment = HorizontalAlignment.Center;
-                    Grid.SetRow(discr[a1, a2], a1);
-                    Grid.SetColumn(discr[a1, a2], a2);
-                    inputGrid.Children.Add(discr[a1, a2]);
+                    intb[a1, a2] = new TextBox();
+                    intb[a1, a2].Height = 24;
+                    intb[a1, a2].Width = 50;
+                    intb[a1, a2].KeyDown += textBox_KeyDown;
+                    intb[a1, a2].VerticalAlignment = VerticalAlignment.Center;
+                    intb[a1, a2].HorizontalAlignment = HorizontalAlignment.Center;
+                    Grid.SetRow(intb[a1, a2], a1);
+                    Grid.SetColumn(intb[a1, a2], a2);
+                    inputGrid.Children.Add(intb[a1, a2]);
 
 
                 }
@@ -95,8 +94,7 @@ namespace DeterminantSolver
 
             gr.VerticalAlignment = VerticalAlignment.Center;
             gr.HorizontalAlignment = HorizontalAlignment.Center;
-            string header = ord + " X " + ord + "Matrix";
-            gr.Header = header;
+            gr.Header = ord + " X " + ord + "Matrix";
             inGrid.Children.Add(gr);
             inputGrid.VerticalAlignment = VerticalAlignment.Center;
             inputGrid.HorizontalAlignment = HorizontalAlignment.Center;
@@ -256,8 +254,7 @@ namespace DeterminantSolver
 
 
                 double d = detr(a, order);
-                string s = "  =   " + d;
-                outputLabel.Content = s;
+                outputLabel.Content = "  =   " + d;
             }
             catch
             {
@@ -270,13 +267,11 @@ namespace DeterminantSolver
         {
             if ((bool)e.NewValue)
             {
-                Uri uri = new Uri("/DeterminantSolver;component/closefade.jpg", UriKind.Relative);
-                closeButton.Source = new BitmapImage(uri);
+                closeButton.Source = new BitmapImage(new Uri("/DeterminantSolver;component/closefade.jpg", UriKind.Relative));
             }
             else
             {
-                Uri uri = new Uri("/DeterminantSolver;component/close.jpg", UriKind.Relative);
-                closeButton.Source = new BitmapImage(uri);
+                closeButton.Source = new BitmapImage(new Uri("/DeterminantSolver;component/close.jpg", UriKind.Relative));
             }
 
         }
@@ -285,13 +280,11 @@ namespace DeterminantSolver
         {
             if ((bool)e.NewValue)
             {
-                Uri uri = new Uri("/DeterminantSolver;component/minimizefade.jpg", UriKind.Relative);
-                minimizeButton.Source = new BitmapImage(uri);
+                minimizeButton.Source = new BitmapImage(new Uri("/DeterminantSolver;component/minimizefade.jpg", UriKind.Relative));
             }
             else
             {
-                Uri uri = new Uri("/DeterminantSolver;component/minimize.jpg", UriKind.Relative);
-                minimizeButton.Source = new BitmapImage(uri);
+                minimizeButton.Source = new BitmapImage(new Uri("/DeterminantSolver;component/minimize.jpg", UriKind.Relative));
             }
         }
     }
