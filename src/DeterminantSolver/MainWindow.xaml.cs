@@ -105,7 +105,7 @@ namespace DeterminantSolver
         {
             TextBox textBox = sender as TextBox;
 
-            bool b = true;
+            bool block = true;
             if ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) || e.Key == Key.Subtract ||
                 e.Key == Key.Decimal || e.Key == Key.Tab || e.Key == Key.OemMinus || e.Key == Key.OemPeriod)
             {
@@ -117,7 +117,7 @@ namespace DeterminantSolver
                     {
                         if (s.Length == 0)
                         {
-                            b = false;
+                            block = false;
                         }
                     }
                 }
@@ -125,15 +125,15 @@ namespace DeterminantSolver
                 {
                     if (s.IndexOf('.') == -1)
                     {
-                        b = false;
+                        block = false;
                     }
                 }
                 else
                 {
-                    b = false;
+                    block = false;
                 }
             }
-            if (b)
+            if (block)
             {
                 e.Handled = true;
             }
@@ -160,8 +160,8 @@ namespace DeterminantSolver
         public double[,] cofactor(double[,] a, int ord, int pos)
         {
             double[,] cofac = new double[ord - 1, ord - 1];
-            int q = 0;
-            int w = 0;
+            int row = 0;
+            int column = 0;
             for (int a1 = 0; a1 < ord; a1++)
             {
                 for (int a2 = 0; a2 < ord; a2++)
@@ -173,15 +173,15 @@ namespace DeterminantSolver
 
                     else
                     {
-                        cofac[q, w] = a[a1, a2];
-                        w++;
+                        cofac[row, column] = a[a1, a2];
+                        column++;
                     }
 
                 }
-                if (w == ord - 1)
+                if (column == ord - 1)
                 {
-                    w = 0;
-                    q++;
+                    column = 0;
+                    row++;
                 }
             }
             return cofac;
