@@ -140,19 +140,19 @@ namespace DeterminantSolver
 
 
         }
-        public double detr(double[,] a, int i)
+        public double detr(double[,] a, int ord)
         {
-            if (i == 1)
-                return a[i - 1, i - 1];
+            if (ord == 1)
+                return a[ord - 1, ord - 1];
             else
             {
                 double d = 0;
-                for (int x = 0; x < i; x++)
+                for (int x = 0; x < ord; x++)
                 {
                     if ((1 + x + 1) % 2 == 0)
-                        d = d + ((a[0, x]) * detr(cofactor(a, i, x + 1), i - 1));
+                        d = d + ((a[0, x]) * detr(cofactor(a, ord, x + 1), ord - 1));
                     else
-                        d = d - ((a[0, x]) * detr(cofactor(a, i, x + 1), i - 1));
+                        d = d - ((a[0, x]) * detr(cofactor(a, ord, x + 1), ord - 1));
                 }
                 return d;
             }
